@@ -38,10 +38,12 @@ SQL
 
 stop() {
     for pid in "$run/nginx.pid" "$run/fastcgi.pid" "$run/mariadb.pid"; do
-        [ -f "$pid" ] && kill "$(cat "$pid")" 2> /dev/null || true
+        [ -f "$pid" ] || continue
+        p=$(cat "$pid")
         rm -f "$pid"
+        kill "$p" 2> /dev/null || continue
+        for _ in $(seq 30); do kill -0 "$p" 2> /dev/null || break; sleep 1; done
     done
-    for _ in $(seq 30); do [ -S "$sock" ] || return 0; sleep 1; done
 }
 
 case "${1:-}" in
