@@ -107,7 +107,7 @@ public class InvoicenoShow : System.Web.UI.Page, IRequiresSessionState
             tblShowInvoice.Rows.Add(tr);
             return;
         }
-        for (int j = 0; j < Convert.ToInt32(dtObj.Rows.Count); j++)
+        for (int j = 0; j < dtObj.Rows.Count; j++)
         {
             // FontName is expected as comma-separated parts with the size at index 1, as in
             // "Tahoma,11,0". A value with fewer than two parts throws IndexOutOfRangeException
@@ -209,20 +209,18 @@ public class InvoicenoShow : System.Web.UI.Page, IRequiresSessionState
     /// </summary>
     HtmlTableCell compaerStr(HtmlTableCell td, string strLinetype)
     {
-        HtmlTableCell td2 = new HtmlTableCell();
-        td2 = td;
         foreach (string strType in new string[] { "1", "2", "3", "6", "7", "8", "9", "13", "14" })
         {
-            if (strLinetype.Equals(strType.ToString()))
+            if (strLinetype.Equals(strType))
             {
-                td2.ColSpan = 4;
+                td.ColSpan = 4;
             }
             if (strLinetype.Equals("5"))
             {
-                td2.ColSpan = 2;
+                td.ColSpan = 2;
             }
         }
-        return td2;
+        return td;
     }
     /// <summary>
     /// Always uses the Tahoma family and takes only the size part of FontName. An empty FontName
@@ -230,19 +228,17 @@ public class InvoicenoShow : System.Web.UI.Page, IRequiresSessionState
     /// </summary>
     HtmlTableCell genStylefont(HtmlTableCell td, string strText, string FontName)
     {
-        HtmlTableCell tdFirst = new HtmlTableCell();
-        tdFirst = td;
-        if (FontName.ToString() != "")
+        if (FontName != "")
         {
             string[] fontArr = FontName.Split(',');
-            tdFirst.InnerHtml = " <span style=\"font-family:Tahoma; font-size:" + HttpUtility.HtmlAttributeEncode(fontArr[1].Replace(",", "")) + ";\">" + HttpUtility.HtmlEncode(strText.ToString()) + "</span>";
+            td.InnerHtml = " <span style=\"font-family:Tahoma; font-size:" + HttpUtility.HtmlAttributeEncode(fontArr[1].Replace(",", "")) + ";\">" + HttpUtility.HtmlEncode(strText) + "</span>";
         }
         else
         {
 
-            tdFirst.InnerHtml = " <span style=\"font-family:Tahoma; font-size:14px;\">" + HttpUtility.HtmlEncode(strText.ToString()) + "</span>";
+            td.InnerHtml = " <span style=\"font-family:Tahoma; font-size:14px;\">" + HttpUtility.HtmlEncode(strText) + "</span>";
         }
-        return tdFirst;
+        return td;
     }
 
     protected override void OnUnload(EventArgs e)
