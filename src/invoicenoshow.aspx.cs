@@ -141,7 +141,7 @@ public class InvoicenoShow : System.Web.UI.Page, IRequiresSessionState
                         }
                         else
                         {
-                            td = compaerStr(td, dtObj.Rows[j]["LineType"].ToString());
+                            td = setColSpan(td, dtObj.Rows[j]["LineType"].ToString());
                         }
                         td = genStylefont(td, dtObj.Rows[j]["LeftText"].ToString(), dtObj.Rows[j]["FontName"].ToString());
                         tr.Cells.Add(td);
@@ -158,7 +158,7 @@ public class InvoicenoShow : System.Web.UI.Page, IRequiresSessionState
                         }
                         else
                         {
-                            td = compaerStr(td, dtObj.Rows[j]["LineType"].ToString());
+                            td = setColSpan(td, dtObj.Rows[j]["LineType"].ToString());
                             td.Align = "center";
                         }
                         td = genStylefont(td, dtObj.Rows[j]["centerText"].ToString(), dtObj.Rows[j]["FontName"].ToString());
@@ -174,7 +174,7 @@ public class InvoicenoShow : System.Web.UI.Page, IRequiresSessionState
                         }
                         else
                         {
-                            td = compaerStr(td, dtObj.Rows[j]["LineType"].ToString());
+                            td = setColSpan(td, dtObj.Rows[j]["LineType"].ToString());
                         }
                         td = genStylefont(td, dtObj.Rows[j]["rightText"].ToString(), dtObj.Rows[j]["FontName"].ToString());
                         tr.Cells.Add(td);
@@ -207,7 +207,7 @@ public class InvoicenoShow : System.Web.UI.Page, IRequiresSessionState
     /// Changes and returns the same cell instance. LineType 5 gets ColSpan 2, the listed types get
     /// 4, and any other type keeps the ColSpan the caller set.
     /// </summary>
-    HtmlTableCell compaerStr(HtmlTableCell td, string strLinetype)
+    HtmlTableCell setColSpan(HtmlTableCell td, string strLinetype)
     {
         foreach (string strType in new string[] { "1", "2", "3", "6", "7", "8", "9", "13", "14" })
         {
