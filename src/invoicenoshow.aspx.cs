@@ -146,9 +146,7 @@ public class InvoicenoShow : System.Web.UI.Page, IRequiresSessionState
                         td = genStylefont(td, dtObj.Rows[j]["LeftText"].ToString(), dtObj.Rows[j]["FontName"].ToString());
                         tr.Cells.Add(td);
                     }
-                    // DataTable column lookup falls back to a case-insensitive match, so
-                    // "centerText" finds the CenterText column.
-                    if (dtObj.Rows[j]["centerText"].ToString() != "")
+                    if (dtObj.Rows[j]["CenterText"].ToString() != "")
                     {
                         td = new HtmlTableCell();
                         if (dtObj.Rows[j]["LineType"].ToString() == "13")
@@ -161,10 +159,10 @@ public class InvoicenoShow : System.Web.UI.Page, IRequiresSessionState
                             td = setColSpan(td, dtObj.Rows[j]["LineType"].ToString());
                             td.Align = "center";
                         }
-                        td = genStylefont(td, dtObj.Rows[j]["centerText"].ToString(), dtObj.Rows[j]["FontName"].ToString());
+                        td = genStylefont(td, dtObj.Rows[j]["CenterText"].ToString(), dtObj.Rows[j]["FontName"].ToString());
                         tr.Cells.Add(td);
                     }
-                    if (dtObj.Rows[j]["rightText"].ToString() != "")
+                    if (dtObj.Rows[j]["RightText"].ToString() != "")
                     {
                         td = new HtmlTableCell();
                         td.Align = "right";
@@ -176,7 +174,7 @@ public class InvoicenoShow : System.Web.UI.Page, IRequiresSessionState
                         {
                             td = setColSpan(td, dtObj.Rows[j]["LineType"].ToString());
                         }
-                        td = genStylefont(td, dtObj.Rows[j]["rightText"].ToString(), dtObj.Rows[j]["FontName"].ToString());
+                        td = genStylefont(td, dtObj.Rows[j]["RightText"].ToString(), dtObj.Rows[j]["FontName"].ToString());
                         tr.Cells.Add(td);
                     }
                 }
